@@ -1,22 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace MiningTimer.Tests
 {
-    public class PlayerTests
+    public class PlayerTests : SessionTest
     {
-        private readonly SessionModel session = SessionModel.Instance;
-
-        public PlayerTests()
-        {
-            session.CurrentPath = Directory.CreateTempSubdirectory("MiningTimer").FullName;
-            session.NewMission();
-        }
-
         [Fact]
         public void AddPlayerCommandAddsPlayerAndWritesMission()
         {
@@ -24,10 +13,9 @@ namespace MiningTimer.Tests
             Assert.True(vm.AddPlayerCommand.CanExecute(null));
             vm.AddPlayerCommand.Execute(null);
 
-            var player = Assert.Single(session.PlayerList);
+            var player = Assert.Single(Session.PlayerList);
             Assert.Equal(("Alice", 80, 1), (player.Name, player.SkillPercent, player.Index));
-            var text = File.ReadAllText(Path.Combine(session.CurrentPath, session.MissionFile.FileName));
-            Assert.Contains("<Name>Alice</Name>", text);
+            Assert.Contains("<Name>Alice</Name>", MissionText());
         }
     }
 }
