@@ -141,12 +141,12 @@ namespace MiningTimer {
       var sumAll = this.PlayerList.Where(p => p.ActiveTime.HasValue).Sum(p => p.ActiveTime.Value.TotalSeconds);
       var sumAll2 = this.PlayerList.Where(p => p.ActiveTime.HasValue).Sum(p => p.ActiveTime.Value.TotalSeconds * p.SkillPercent);
       // If no player has any active time, the old percentages are kept. This also avoids dividing
-      // by zero.
+      // by zero; when every timed player has skill 0, the skill shares are 0.
       if (sumAll > 0) {
         foreach (var p in this.PlayerList) {
           // Players without ActiveTime get 0.
           p.MissionActiveTimePercent = (decimal)(p.ActiveTime?.TotalSeconds / sumAll ?? 0);
-          p.SkillTimePercent = (decimal)((p.ActiveTime?.TotalSeconds * p.SkillPercent) / sumAll2 ?? 0);
+          p.SkillTimePercent = sumAll2 > 0 ? (decimal)((p.ActiveTime?.TotalSeconds * p.SkillPercent) / sumAll2 ?? 0) : 0;
         }
       }
     }
