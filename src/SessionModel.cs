@@ -122,8 +122,8 @@ namespace MiningTimer {
     }
 
     private void SessionModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
-      // A CorpTaxValue change also triggers a save.
-      if ((new string[] { "CorpTaxValue" }).Contains(e.PropertyName)) {
+      // A TaxRate change also triggers a save.
+      if ((new string[] { nameof(TaxRate) }).Contains(e.PropertyName)) {
         this.WriteAppState();
       }
     }
