@@ -16,15 +16,6 @@ namespace MiningTimer.Tests
             return Session.PlayerList.Single(p => p.Name == name);
         }
 
-        private static PlayerModel Timed(string name, int skill, params int[] minutes)
-        {
-            var player = new PlayerModel { Name = name, SkillPercent = skill };
-            var start = new DateTime(2026, 12, 1, 10, 0, 0);
-            for (int i = 0; i < minutes.Length; i++)
-                player.TimeActions.Add(new TimeActionModel { TimeStamp = start.AddMinutes(minutes[i]), StartAction = i % 2 == 0 });
-            return player;
-        }
-
         [Fact]
         public void AddPlayerCommandAddsPlayerAndWritesMission()
         {
