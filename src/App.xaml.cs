@@ -9,13 +9,14 @@ namespace MiningTimer
     {
         protected override void OnStartup(StartupEventArgs e)
         {
-            base.OnStartup(e);
             // Makes bindings format numbers and dates with the user's current culture instead of
-            // the WPF default en-US. This must run before any FrameworkElement is created.
+            // the WPF default en-US. This must run before any FrameworkElement is created, so it
+            // comes before base.OnStartup raises Startup, whose handler creates the main window.
             FrameworkElement.LanguageProperty.OverrideMetadata(
                 typeof(FrameworkElement),
                 new FrameworkPropertyMetadata(
                     XmlLanguage.GetLanguage(CultureInfo.CurrentCulture.IetfLanguageTag)));
+            base.OnStartup(e);
         }
 
         private static Mutex mutex;
