@@ -38,11 +38,23 @@ namespace MiningTimer
         private void PlayerViewControl_Loaded(object sender, RoutedEventArgs e)
         {
             // Register the focus requested event
-            ((IRequestFocus)DataContext).FocusRequested += Focus_FocusRequested;
+            focusSource = (IRequestFocus)DataContext;
+            focusSource.FocusRequested += Focus_FocusRequested;
 
-            // Added on Loaded, so each extra Loaded adds one more identical sort.
+            // Added on Loaded and cleared on Unloaded, so a view that is loaded again sorts once.
             PlayerListBox.Items.SortDescriptions.Add(
                 new System.ComponentModel.SortDescription("Name", System.ComponentModel.ListSortDirection.Ascending));
+        }
+
+        private IRequestFocus focusSource;
+
+        /// <summary>
+        /// Undoes what Loaded adds, so no handler piles up and the view model keeps no old view alive.
+        /// </summary>
+        private void PlayerViewControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            focusSource.FocusRequested -= Focus_FocusRequested;
+            PlayerListBox.Items.SortDescriptions.Clear();
         }
     }
 }
