@@ -228,11 +228,11 @@ namespace MiningTimer
         private void EditSelectedPlayerName(object playerNameObject)
         {
             string playerName = playerNameObject as string;
-            // The comparison is case-sensitive, so a change of casing alone reaches the duplicate
-            // check below and is reverted because the player matches itself.
+            // The comparison is case-sensitive, so a change of casing alone is a rename; the
+            // duplicate check below, like the command's can-execute, skips the player itself.
             if (playerName != null && Session.SelectedPlayer.Name != playerName)
             {
-                if (playerName != "" && !Session.PlayerList.Any(p => p.Name.ToLower() == playerName.ToLower()))
+                if (playerName != "" && !Session.PlayerList.Any(p => p != Session.SelectedPlayer && p.Name.ToLower() == playerName.ToLower()))
                 {
                     Session.SelectedPlayer.Name = playerName;
                     Session.WriteAppState();
