@@ -289,8 +289,10 @@ namespace MiningTimer {
           var serializer = new XmlSerializer(typeof(AppState));
           var state = (AppState)serializer.Deserialize(file);
           this.MissionName = state.MissionName;
-          this.MissionStart = state.MissionStart;
-          this.MissionEnd = state.MissionEnd;
+          // Unset times are written as DateTime.MinValue and TimeSpan.Zero, and read back as null.
+          this.MissionStart = state.MissionStart == DateTime.MinValue ? null : state.MissionStart;
+          this.MissionEnd = state.MissionEnd == DateTime.MinValue ? null : state.MissionEnd;
+          this.MissionTime = TimeSpan.TryParse(state.MissionTime, out var missionTime) && missionTime > TimeSpan.Zero ? missionTime : null;
           this.TaxRate = state.TaxRate;
           this.PlayerList.Clear();
           this.PlayerList.AddRange(state.PlayerList.OrderBy(p => p.Name));
