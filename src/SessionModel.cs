@@ -227,10 +227,10 @@ namespace MiningTimer {
       // would be saved with a half-cleared state on every property change.
       this.blockMissionWrite = true;
       try {
-        // A file name based on the timestamp gives each new mission its own file. MissionName here
-        // is still the previous mission's name, because it is only reset on the next line.
-        this.MissionFile = new MissionFileModel { FileName = $"Mission-{DateTime.Now:yyyyMMdd-HHmmss}.dat", MissionName = this.MissionName };
+        // A file name based on the timestamp gives each new mission its own file. The name is
+        // reset first, so the file entry carries the new mission's name.
         this.MissionName = $"Mining {DateTime.Now.Date:d}";
+        this.MissionFile = new MissionFileModel { FileName = $"Mission-{DateTime.Now:yyyyMMdd-HHmmss}.dat", MissionName = this.MissionName };
         this.MissionStart = null;
         this.MissionEnd = null;
         this.MissionTime = null;
