@@ -41,7 +41,7 @@ namespace MiningTimer
             focusSource = (IRequestFocus)DataContext;
             focusSource.FocusRequested += Focus_FocusRequested;
 
-            // Added on Loaded and cleared on Unloaded, so a view that is loaded again sorts once.
+            // Added on Loaded, so each extra Loaded adds one more identical sort.
             PlayerListBox.Items.SortDescriptions.Add(
                 new System.ComponentModel.SortDescription("Name", System.ComponentModel.ListSortDirection.Ascending));
         }
@@ -49,12 +49,12 @@ namespace MiningTimer
         private IRequestFocus focusSource;
 
         /// <summary>
-        /// Undoes what Loaded adds, so no handler piles up and the view model keeps no old view alive.
+        /// Removes the handler that Loaded adds, so handlers don't pile up on the view model and
+        /// keep old views alive.
         /// </summary>
         private void PlayerViewControl_Unloaded(object sender, RoutedEventArgs e)
         {
             focusSource.FocusRequested -= Focus_FocusRequested;
-            PlayerListBox.Items.SortDescriptions.Clear();
         }
     }
 }
