@@ -139,14 +139,14 @@ namespace MiningTimer {
       // The first sum weights only time. The second weights time by skill, so SkillTimePercent
       // gives players with higher skill a larger share for the same time.
       var sumAll = this.PlayerList.Where(p => p.ActiveTime.HasValue).Sum(p => p.ActiveTime.Value.TotalSeconds);
-      var sumAll2 = this.PlayerList.Where(p => p.ActiveTime.HasValue).Sum(p => p.ActiveTime.Value.TotalSeconds * p.SkillPercent);
+      var sumAllSkill = this.PlayerList.Where(p => p.ActiveTime.HasValue).Sum(p => p.ActiveTime.Value.TotalSeconds * p.SkillPercent);
       // If no player has any active time, the old percentages are kept. This also avoids dividing
       // by zero; when every timed player has skill 0, the skill shares are 0.
       if (sumAll > 0) {
         foreach (var p in this.PlayerList) {
           // Players without ActiveTime get 0.
           p.MissionActiveTimePercent = (decimal)(p.ActiveTime?.TotalSeconds / sumAll ?? 0);
-          p.SkillTimePercent = sumAll2 > 0 ? (decimal)((p.ActiveTime?.TotalSeconds * p.SkillPercent) / sumAll2 ?? 0) : 0;
+          p.SkillTimePercent = sumAllSkill > 0 ? (decimal)((p.ActiveTime?.TotalSeconds * p.SkillPercent) / sumAllSkill ?? 0) : 0;
         }
       }
     }
@@ -158,12 +158,12 @@ namespace MiningTimer {
       var totalSales = this.MaterialList.Where(m => m.UseForBilling).Sum(m => m.PriceTotal);
       // reduce by consumable costs
       var pricePercent = totalSales == 0 ? 0 : cost / totalSales;
-      var somethingesEatenSomethingesNot = false;
+      var costsExceedSales = false;
       // When the costs are more than all sales, the share is capped at 1. Every billable material
       // is then used up in full, and the company entry is flagged as a warning.
       if (pricePercent > 1) {
         pricePercent = 1;
-        somethingesEatenSomethingesNot = true;
+        costsExceedSales = true;
       }
       // Materials that are not billable, or have no value, get a 0 % share, so they are never
       // reduced by costs.
@@ -171,7 +171,7 @@ namespace MiningTimer {
 
       // build company stuffs
       this.Company.Results.Clear();
-      this.Company.IsWarning = somethingesEatenSomethingesNot;
+      this.Company.IsWarning = costsExceedSales;
       this.Company.Name = $"{SessionModel.ConsumableCostName} (💰 {cost:N2})";
       foreach (var m in this.MaterialList) {
         // get saleable value of materials, min qty to meet needed sales
@@ -190,7 +190,7 @@ namespace MiningTimer {
       foreach (var m in this.MaterialList) {
         // Tax is taken only from what is left after the consumable billing and is rounded up.
         // Example: 7 left at a 10 % rate gives ceil(0.7) = 1 unit of tax.
-        var taxQty = Math.Ceiling(((decimal)(m.Quantity - m.BillingQty)) * this.TaxRate / 100);
+        var taxQty = Math.Ceiling((m.Quantity - m.BillingQty) * this.TaxRate / 100);
         m.TaxQty = (uint)taxQty;
         this.CorpTax.Results.Add(new ResultModel { Name = m.Name, Description = m.Description, Quantity = (uint)taxQty, PriceTotal = taxQty * m.PricePerUnit });
       }
@@ -203,8 +203,8 @@ namespace MiningTimer {
           // Each player gets the floor of the untaxed, unbilled quantity times SkillTimePercent,
           // so the rounding loss goes to the remainder. Example: 10 units left and three equal
           // players at 0.3333 each get 3 each, leaving 1.
-          var u = Math.Floor(((decimal)(m.Quantity - m.BillingQty - m.TaxQty)) * p.SkillTimePercent);
-          p.Results.Add(new ResultModel { Name = m.Name, Description = m.Description, Quantity = (uint)u, PriceTotal = u * m.PricePerUnit });
+          var playerQty = Math.Floor((m.Quantity - m.BillingQty - m.TaxQty) * p.SkillTimePercent);
+          p.Results.Add(new ResultModel { Name = m.Name, Description = m.Description, Quantity = (uint)playerQty, PriceTotal = playerQty * m.PricePerUnit });
         }
       }
 
@@ -335,7 +335,7 @@ namespace MiningTimer {
       // A missing or unreadable favourites file leaves the lists as they are.
       try {
         // read file
-        using (var file = File.OpenText(Path.Combine(this.CurrentPath, $"Favorites.dat"))) {
+        using (var file = File.OpenText(Path.Combine(this.CurrentPath, "Favorites.dat"))) {
           var serializer = new XmlSerializer(typeof(FavoriteState));
           var favorites = (FavoriteState)serializer.Deserialize(file);
           this.FavoritePlayerList.Clear();
