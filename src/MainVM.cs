@@ -165,11 +165,11 @@ namespace MiningTimer
 
                     var missionFileNames = Directory.GetFiles(Session.CurrentPath, "Mission*.dat").Select(Path.GetFileName);
 
-                    List<MissionFileModel> tmpList = new List<MissionFileModel>();
+                    List<MissionFileModel> missionFileList = new List<MissionFileModel>();
 
                     foreach (var item in missionFileNames)
                     {
-                        MissionFileModel tmp = new MissionFileModel { FileName = item };
+                        MissionFileModel missionFile = new MissionFileModel { FileName = item };
                         try
                         {
                             using (XmlReader reader = XmlReader.Create(Path.Combine(Session.CurrentPath, item)))
@@ -182,33 +182,33 @@ namespace MiningTimer
                                         {
                                             switch (reader.Name)
                                             {
-                                                case "MissionName": tmp.MissionName = reader.ReadElementContentAsString(); break;
-                                                case "LastWriteTime": tmp.LastWriteTime = reader.ReadElementContentAsDateTime(); break;
+                                                case "MissionName": missionFile.MissionName = reader.ReadElementContentAsString(); break;
+                                                case "LastWriteTime": missionFile.LastWriteTime = reader.ReadElementContentAsDateTime(); break;
                                                 case "MissionStart":
                                                     DateTime mStart = reader.ReadElementContentAsDateTime();
                                                     // A default MissionStart value is treated as unset
                                                     // and is not copied.
                                                     if (mStart != default)
-                                                        tmp.MissionStart = mStart;
+                                                        missionFile.MissionStart = mStart;
                                                     break;
                                                 case "MissionTime":
                                                     TimeSpan mTime;
                                                     // An unparsable value becomes TimeSpan.Zero, because
                                                     // TryParse returns zero on failure.
                                                     TimeSpan.TryParse(reader.ReadElementContentAsString(), out mTime);
-                                                    tmp.MissionTime = mTime;
+                                                    missionFile.MissionTime = mTime;
                                                     break;
                                             }
                                         }
                                     }
                                 }
-                                catch (Exception ex2)
+                                catch (Exception ex)
                                 {
-                                    tmp.BadFile = true;
-                                    tmp.ErrorMessage = ClassExtensions.GetInnerExceptions(ex2).StringifyMessages();
+                                    missionFile.BadFile = true;
+                                    missionFile.ErrorMessage = ClassExtensions.GetInnerExceptions(ex).StringifyMessages();
                                 }
                             }
-                            tmpList.Add(tmp);
+                            missionFileList.Add(missionFile);
                         }
                         catch (Exception)
                         {
@@ -217,8 +217,8 @@ namespace MiningTimer
                     }
 
                     // Sorted newest first, so Take(20) keeps the most recent ones.
-                    tmpList.Sort((x, y) => y.LastWriteTime.CompareTo(x.LastWriteTime));
-                    Session.MissionFiles.AddRange(tmpList.Take(20));
+                    missionFileList.Sort((x, y) => y.LastWriteTime.CompareTo(x.LastWriteTime));
+                    Session.MissionFiles.AddRange(missionFileList.Take(20));
                     if (Session.MissionFiles.Count > 0)
                         FilePopIsOpen = true;
                 }
@@ -245,10 +245,10 @@ namespace MiningTimer
             var activePlayersList = Session.PlayerList.Where(p => p.Active).ToList();
             // A single timestamp is shared by all players, so times taken on the same tick line up
             // exactly.
-            DateTime tmpTS = DateTime.Now;
+            DateTime timeStamp = DateTime.Now;
             activePlayersList.ForEach(p => 
             {
-                p.UpdatePlayerTimes(tmpTS);
+                p.UpdatePlayerTimes(timeStamp);
             });
             
             Session.UpdateMissionTimes();
