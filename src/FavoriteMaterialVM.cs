@@ -32,16 +32,14 @@ namespace MiningTimer
       {
         if (!Session.FavoriteMaterialList.Any(m => m.Name == material.Name))
         {
-          SimpleMaterialModel favoriteMaterial = new SimpleMaterialModel(material);
-          Session.FavoriteMaterialList.Add(favoriteMaterial);
+          Session.FavoriteMaterialList.Add(new SimpleMaterialModel(material));
         }
       }
       foreach (MaterialModel material in Session.ConsumableList.Where(m => m.Selected).OrderBy(m => m.Name))
       {
         if (!Session.FavoriteMaterialList.Any(m => m.Name == material.Name))
         {
-          SimpleMaterialModel favoriteMaterial = new SimpleMaterialModel(material);
-          Session.FavoriteMaterialList.Add(favoriteMaterial);
+          Session.FavoriteMaterialList.Add(new SimpleMaterialModel(material));
         }
       }
       // Favorites are saved after both loops so one write covers the whole batch.
@@ -58,16 +56,14 @@ namespace MiningTimer
           // Duplicates in the target session list are detected by Name and skipped.
           if (!Session.ConsumableList.Any(p => p.Name == material.Name))
           {
-            MaterialModel consumableMaterial = new MaterialModel(material);
-            Session.ConsumableList.Add(consumableMaterial);
+            Session.ConsumableList.Add(new MaterialModel(material));
           }
         }
         else
         {
           if (!Session.MaterialList.Any(p => p.Name == material.Name))
           {
-            MaterialModel oreMaterial = new MaterialModel(material);
-            Session.MaterialList.Add(oreMaterial);
+            Session.MaterialList.Add(new MaterialModel(material));
           }
         }
       }

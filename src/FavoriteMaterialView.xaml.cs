@@ -20,8 +20,8 @@ namespace MiningTimer
     {
       // A click on empty list space clears the selection, which also clears each item's bound
       // Selected flag.
-      if (sender is ListBox elements)
-        elements.UnselectAll();
+      if (sender is ListBox listBox)
+        listBox.UnselectAll();
     }
 
     private void UserControl_Loaded(object sender, RoutedEventArgs e)

@@ -39,8 +39,7 @@ namespace MiningTimer
                     Session.FavoritePlayerList.Single(p => p.Name == player.Name).SkillPercent = player.SkillPercent;
                     continue;
                 }
-                SimplePlayerModel favPlayer = new SimplePlayerModel(player);
-                Session.FavoritePlayerList.Add(favPlayer);
+                Session.FavoritePlayerList.Add(new SimplePlayerModel(player));
             }
             // Favourites are saved after every batch so they survive between runs.
             Session.WriteFavoriteState();

@@ -61,7 +61,7 @@ namespace MiningTimer
                 EasingFunction = new QuadraticEase() { EasingMode = EasingMode.EaseInOut }
             };
             animation.Completed += Animation_Completed;
-            ((ProgressBar)sender).BeginAnimation(RangeBase.ValueProperty, animation);
+            progressBar.BeginAnimation(RangeBase.ValueProperty, animation);
             e.Handled = true;
         }
 
