@@ -31,8 +31,7 @@ namespace MiningTimer
             mutex = new Mutex(true, "C5BB38E8-702D-4F73-964A-5CDEB2751B03", out ownsMutex);
             if (ownsMutex)
             {
-                MainWindow w = new MainWindow();
-                w.Show();
+                new MainWindow().Show();
                 return;
             }
             else

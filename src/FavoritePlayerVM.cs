@@ -55,11 +55,10 @@ namespace MiningTimer
 
                 // The counter is bumped before use, so each new player gets the next unused index.
                 Session.CurrentPlayerIndex++;
-                PlayerModel playerModel = new PlayerModel(favPlayer)
+                Session.PlayerList.Add(new PlayerModel(favPlayer)
                 {
                     Index = Session.CurrentPlayerIndex
-                };
-                Session.PlayerList.Add(playerModel);
+                });
             }
         }
 
